@@ -59,7 +59,8 @@ namespace SOLMEREN.Modules.Configuration
             var directory = Path.GetDirectoryName(ConfigFile);
             if (directory != null && !Directory.Exists(directory))
                 Directory.CreateDirectory(directory);
-            // Throws NullReferenceException if the loaded file deserialized to null.
+            // Writes the objects the static fields point to now, also after a caller replaced one.
+            _serializedConfig = new EmvConfig() { Club = ClubConfig, Version = VersionConfig, AttendedInstalls = AttendedInstalls };
             _serializedConfig.SerializeJson(ConfigFile);
         }
 

@@ -122,9 +122,9 @@ namespace SOLMEREN.Modules.Configuration
             {
                 if (key == null)
                 {
-                    // The key returned by CreateSubKey is not kept; the key is opened again to get
-                    // a writable handle.
-                    x64Key.CreateSubKey(_solmerenRegistrySubKey);
+                    // The key returned by CreateSubKey is closed at once; the key is opened again
+                    // to get a writable handle.
+                    x64Key.CreateSubKey(_solmerenRegistrySubKey).Close();
                     key = x64Key.OpenSubKey(_solmerenRegistrySubKey, true);
                 }
                 key.SetValue(name, value);
@@ -133,6 +133,7 @@ namespace SOLMEREN.Modules.Configuration
             {
                 key.Close();
                 key.Dispose();
+                x64Key.Dispose();
             }
         }
 

@@ -75,6 +75,11 @@ namespace SOLMEREN.Modules.Configuration.Tests
             Assert.Equal("2.1", EmvConfigManager.VersionConfig.Version);
             Assert.Equal("4711", EmvConfigManager.ClubConfig.ClubId);
             Assert.Equal(install, EmvConfigManager.AttendedInstalls.Single(), AttendedInstall.AttendedInstallComparer);
+
+            EmvConfigManager.ClubConfig = new ClubConfig { ClubId = "815" };
+            EmvConfigManager.Save();
+            EmvConfigManager.ConfigFile = file;
+            Assert.Equal("815", EmvConfigManager.ClubConfig.ClubId);
         }
     }
 }
