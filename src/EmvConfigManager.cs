@@ -40,14 +40,6 @@ namespace SOLMEREN.Modules.Configuration
                 VersionConfig = GetDefaultVersionValues();
                 ClubConfig = GetDefaultClubValues();
                 AttendedInstalls = GetAttendedInstalls();
-                // The defaults are kept in _serializedConfig so that Save writes the same objects
-                // the static fields point to.
-                _serializedConfig = new EmvConfig()
-                {
-                    Club = ClubConfig,
-                    Version = VersionConfig,
-                    AttendedInstalls = AttendedInstalls,
-                };
                 Save();
             }
         }
