@@ -28,9 +28,9 @@ namespace SOLMEREN.Modules.Configuration
         public static T DeserializeXml<T>(string filename)
         {
             var serializer = new System.Xml.Serialization.XmlSerializer(typeof(T));
-            using (var textWriter = new StreamReader(filename))
+            using (var textReader = new StreamReader(filename))
             {
-                return (T)serializer.Deserialize(textWriter);
+                return (T)serializer.Deserialize(textReader);
             }
         }
 
