@@ -168,9 +168,9 @@ namespace SOLMEREN.Modules.Configuration
 
             // Loop through the items of the host configuration
             //   <Item>
-            foreach (var item in _xdoc.Descendants("HostConfiguration").Select(hseg => hseg).First().Descendants("Item").Select(seg => seg))
+            foreach (var item in _xdoc.Descendants("HostConfiguration").First().Descendants("Item"))
             {
-                var key = item.Descendants("Key").Select(nex => nex).First();
+                var key = item.Descendants("Key").First();
                 // The value is taken as the element right after Key, not looked up by name, so the
                 // Value element must directly follow Key inside each Item.
                 var value = (XElement)key.NextNode;
@@ -180,7 +180,7 @@ namespace SOLMEREN.Modules.Configuration
             }
 
             // Loop through list of plugins
-            foreach (var module in _xdoc.Descendants("PlugIn").Select(pseg => pseg))
+            foreach (var module in _xdoc.Descendants("PlugIn"))
             {
                 var hwmodule = new HwModuleConfig();
 
@@ -200,9 +200,9 @@ namespace SOLMEREN.Modules.Configuration
                 
                 // Items subelement
                 //   <Item>
-                foreach (var item in module.Descendants("Item").Select(seg => seg))
+                foreach (var item in module.Descendants("Item"))
                 {
-                    var key = item.Descendants("Key").Select(nex => nex).First();
+                    var key = item.Descendants("Key").First();
                     var value = (XElement)key.NextNode;
 
                     // A repeated key within one plug-in throws here and stops the whole read.
