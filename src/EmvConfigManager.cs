@@ -100,7 +100,7 @@ namespace SOLMEREN.Modules.Configuration
                 LoadOrder = 2
             };
             wslink.ModuleParameters.Add(new ModuleParameter("Port","8646"));
-            var dbContol = new ModuleConfig()
+            var dbControl = new ModuleConfig()
             {
                 Name = "config",
                 Description = "DB Configuration manager",
@@ -137,7 +137,7 @@ namespace SOLMEREN.Modules.Configuration
                 AutoStart = false,
                 LoadOrder = 1,
             };
-            configDomain.Modules.Add(dbContol);
+            configDomain.Modules.Add(dbControl);
             // Domains is added to through a collection initializer on the list the property
             // already holds, not replaced.
             var defaultSettings = new VersionConfig()
